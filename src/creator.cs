@@ -210,6 +210,7 @@ public class creator : MonoBehaviour {
                 this.rolltimerrun = 0;
                 this.createRollTimer(2);
                 this.autoplaymode = false;
+                this.shakeit();
             }
             this.lastaccelx = Input.acceleration.x;
             this.lastaccely = Input.acceleration.y;
