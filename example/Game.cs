@@ -90,7 +90,7 @@ public class Game {
         return box.gameObject;
     }
 
-    public void Frame() {
+    void Frame() {
         Time.realtimeSinceStartup = ++frames * Time.deltaTime;
         GameObject[] all = (GameObject[]) Object.FindObjectsOfType(typeof(GameObject));
         foreach (GameObject o in all) if (started.Add(o)) o.SendMessage("Start");
