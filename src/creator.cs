@@ -335,7 +335,6 @@ public class creator : MonoBehaviour {
             // than 20 pixels on each axis; longer ones are treated as camera drags.
             if ( this.gesamtclickzeit < 1.0f && distx < 20.0f && disty < 20.0f ) {
                 Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-                bool howwasclicked = false;
                 bool itwasontheshakeallowed = false;
                 RaycastHit[] hits;
                 // Hits from RaycastAll come in no guaranteed order, so whichever named control is
@@ -471,15 +470,12 @@ public class creator : MonoBehaviour {
     /// named eyechecker. If a later direction also hits, it overrides the earlier one.
     /// </summary>
     public virtual void checkPostions() {
-        bool isstillrolling = false;
         bool diceislying = false;
         GameObject[] all;
         this.diceresult = 0;
         all = (GameObject[]) UnityEngine.Object.FindObjectsOfType(typeof(GameObject));
         for (int x = 0, y = all.Length ; x < y; x++) {
             if ( all[x].name == Dienewpref.name+"(Clone)" ) {
-                // Set for every die found but never read afterwards.
-                isstillrolling = true;
                 Vector3 forward = all[x].transform.TransformDirection(Vector3.forward);
                 Vector3 up = all[x].transform.TransformDirection(Vector3.up);
                 Vector3 right = all[x].transform.TransformDirection(Vector3.right);
@@ -615,7 +611,6 @@ public class creator : MonoBehaviour {
         Debug.Log( number );
         float ax=1;
         float az=1;
-        float rotation = 1;
         // Any number to the power 0 is 1, so the grid size is always round(1.5), which is 2. Dice
         // are laid out two per row.
         this.creatorareasize = Mathf.Round(Mathf.Pow(number, 0) + 0.5f);
