@@ -24,7 +24,7 @@ public class collisonsound : MonoBehaviour {
     public virtual void OnCollisionEnter( Collision theCollision ) {
 
         // Only another clone of the same prefab matches, so this branch covers die-to-die hits.
-        if ( theCollision.gameObject.name == this.gameObject.name.ToString() ) {
+        if ( theCollision.gameObject.name == this.gameObject.name ) {
             // The upper bound is exclusive, so this yields only 1 or 2 and audio3 is never chosen
             // here.
             int randomnumber = Random.Range(1,3);

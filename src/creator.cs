@@ -491,7 +491,7 @@ public class creator : MonoBehaviour {
                         eyearround = 2;
                   }
                 }
-                hits = Physics.RaycastAll(all[x].transform.position, (forward*-1), 30);
+                hits = Physics.RaycastAll(all[x].transform.position, back, 30);
                 for(int i = 0; i < hits.Length; i++) {
                   RaycastHit hit = hits[i];
                   if(hit.collider.name == "eyechecker") {
