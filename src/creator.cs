@@ -335,7 +335,7 @@ public class creator : MonoBehaviour {
             // than 20 pixels on each axis; longer ones are treated as camera drags.
             if ( this.gesamtclickzeit < 1.0f && distx < 20.0f && disty < 20.0f ) {
                 Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-                bool itwasontheshakeallowed = false;
+                bool itwasonacontrol = false;
                 RaycastHit[] hits;
                 // Hits from RaycastAll come in no guaranteed order, so whichever named control is
                 // found first wins.
@@ -344,14 +344,14 @@ public class creator : MonoBehaviour {
                   RaycastHit hit = hits[i];
                   if(hit.collider.name == "plustext") {
                        this.addone();
-                       itwasontheshakeallowed = true;
+                       itwasonacontrol = true;
                        break;
                   } else if ( hit.collider.name == "minustext") {
                        this.killone();
-                       itwasontheshakeallowed = true;
+                       itwasonacontrol = true;
                        break;
                   } else if ( hit.collider.name == "shakeallowedtext" ) {
-                        itwasontheshakeallowed = true;
+                        itwasonacontrol = true;
                        if ( this.shaking ){
                             this.shaking = false;
                             ( (TextMesh) shakeallowedtext.GetComponent(typeof(TextMesh)) ).text = "Shaking Off";
@@ -372,7 +372,7 @@ public class creator : MonoBehaviour {
                             this.setMainTimer(2.0f,3);
                        }
                   } else if ( hit.collider.name == "bouncetext" ) {
-                      itwasontheshakeallowed = true;
+                      itwasonacontrol = true;
                        if ( this.bounceswitch ){
                             ( (TextMesh) bouncetext.GetComponent(typeof(TextMesh)) ).text = "Bouncemode Off";
                             this.bouncemode = false;
@@ -409,7 +409,7 @@ public class creator : MonoBehaviour {
                 // A tap that hits something other than a control rolls. In bounce mode the first
                 // tap settles the dice with normal material and starts the result timer, and the
                 // next tap rerolls.
-                if ( hits.Length > 0 && !itwasontheshakeallowed ){
+                if ( hits.Length > 0 && !itwasonacontrol ){
                     if ( this.bouncemode == true ){
                         GameObject[] all;
                         
