@@ -38,7 +38,7 @@ public class GameTests {
     }
 
     [Fact]
-    public void J1_SceneStartThrowsTheDiceFromACorner() {
+    public void SceneStartThrowsTheDiceFromACorner() {
         creator c = Start();
         GameObject[] dice = game.Dice();
         Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
@@ -54,7 +54,7 @@ public class GameTests {
     }
 
     [Fact]
-    public void J1_OlderDevicesGetFourDiceAndShakingOff() {
+    public void OlderDevicesGetFourDiceAndShakingOff() {
         creator c = Start(iPhoneGeneration.iPodTouch2Gen);
         Assert.Equal(4, c.maxnumber);
         Assert.False(c.shaking);
@@ -62,7 +62,7 @@ public class GameTests {
     }
 
     [Fact]
-    public void J2_ReadingShowsTheSumOfTheFacesUp() {
+    public void ReadingShowsTheSumOfTheFacesUp() {
         Start();
         Run("wait 1.5");
         Turn(Quaternion.Euler(0, 0, 0), Quaternion.Euler(90, 0, 0), Quaternion.Euler(0, 0, 90));
@@ -72,7 +72,7 @@ public class GameTests {
     }
 
     [Fact]
-    public void J2_UnreadDiceAreRetriedThenShownAsXxThenRolledOnlyInAutoplayWithoutBounce() {
+    public void UnreadDiceAreRetriedThenShownAsXxThenRolledOnlyInAutoplayWithoutBounce() {
         Start();
         Run("wait 1.5");
         GameObject[] first = game.Dice();
@@ -106,7 +106,7 @@ public class GameTests {
     }
 
     [Fact]
-    public void J3_TapOnTheBoardThrowsNewDice() {
+    public void TapOnTheBoardThrowsNewDice() {
         Start();
         Run("wait 3");
         GameObject[] old = game.Dice();
@@ -117,7 +117,7 @@ public class GameTests {
     }
 
     [Fact]
-    public void J3_FirstTapInBounceModeSettlesTheDiceAndTheNextThrows() {
+    public void FirstTapInBounceModeSettlesTheDiceAndTheNextThrows() {
         creator c = Start();
         Run(Bounce);
         GameObject[] dice = game.Dice();
@@ -132,7 +132,7 @@ public class GameTests {
     }
 
     [Fact]
-    public void J4_PlusAndMinusChangeTheCountAndThrowAgain() {
+    public void PlusAndMinusChangeTheCountAndThrowAgain() {
         creator c = Start();
         GameObject[] old = game.Dice();
         Run(Plus);
@@ -144,7 +144,7 @@ public class GameTests {
     }
 
     [Fact]
-    public void J4_TheCountStaysWithinOneAndMaxnumber() {
+    public void TheCountStaysWithinOneAndMaxnumber() {
         creator c = Start(iPhoneGeneration.iPhone);
         Run(Plus);
         GameObject[] dice = game.Dice();
@@ -159,7 +159,7 @@ public class GameTests {
     }
 
     [Fact]
-    public void J5_ShakingSwitchChangesTextSpeakerAndCue() {
+    public void ShakingSwitchChangesTextSpeakerAndCue() {
         creator c = Start();
         Said();
         Run(Shake);
@@ -186,7 +186,7 @@ public class GameTests {
     }
 
     [Fact]
-    public void J6_BounceSwitchThrowsWithBounceMaterialAndBack() {
+    public void BounceSwitchThrowsWithBounceMaterialAndBack() {
         creator c = Start();
         GameObject[] old = game.Dice();
         Said();
@@ -208,7 +208,7 @@ public class GameTests {
     }
 
     [Fact]
-    public void J7_QuickTiltPushesEveryDieAndTurnsAutoplayOff() {
+    public void QuickTiltPushesEveryDieAndTurnsAutoplayOff() {
         creator c = Start();
         Run("wait 1.5");
         Run("tilt 0.5 -0.5");
@@ -219,7 +219,7 @@ public class GameTests {
     }
 
     [Fact]
-    public void J7_ASlowTiltOrShakingOffDoesNothing() {
+    public void ASlowTiltOrShakingOffDoesNothing() {
         creator c = Start();
         Run("wait 1.5", "tilt 0.2 0.2");
         Assert.True(c.autoplaymode);
@@ -230,7 +230,7 @@ public class GameTests {
     }
 
     [Fact]
-    public void J8_DragAndPinchMoveTheCamera() {
+    public void DragAndPinchMoveTheCamera() {
         creator c = Start();
         Run("drag 240 160 140 160");
         Assert.Equal(1, c.cam.transform.position.x, 3);
@@ -242,7 +242,7 @@ public class GameTests {
     }
 
     [Fact]
-    public void J8_TheCameraStopsAtItsBounds() {
+    public void TheCameraStopsAtItsBounds() {
         creator c = Start();
         Run("drag 400 160 0 160");
         Assert.InRange(c.cam.transform.position.x, 3.8f, 3.9f);
@@ -260,7 +260,7 @@ public class GameTests {
     }
 
     [Fact]
-    public void J9_BackKeyQuitsOnAndroidAndLeavesFullScreenElsewhere() {
+    public void BackKeyQuitsOnAndroidAndLeavesFullScreenElsewhere() {
         Start();
         Run("back");
         Assert.False(Screen.fullScreen);
@@ -271,7 +271,7 @@ public class GameTests {
     }
 
     [Fact]
-    public void J10_DiceLandMeetAndFallWithSounds() {
+    public void DiceLandMeetAndFallWithSounds() {
         Start();
         Run("wait 2");
         string said = Said();
@@ -283,7 +283,7 @@ public class GameTests {
     }
 
     [Fact]
-    public void J11_ShadowsFollowTheirDiceAndGoTheFrameAfter() {
+    public void ShadowsFollowTheirDiceAndGoTheFrameAfter() {
         Start();
         Run("wait 0.5");
         foreach (shadowfollower s in Object.FindObjectsOfType(typeof(shadowfollower))) {
@@ -297,7 +297,7 @@ public class GameTests {
     }
 
     [Fact]
-    public void J12_ShakeStartsTheMoveBackTimerThatClearsLater() {
+    public void ShakeStartsTheMoveBackTimerThatClearsLater() {
         creator c = Start();
         Run("wait 1", "tilt 0.5 0");
         Assert.Equal(1, c.movebacktimerstartedat);
