@@ -229,6 +229,8 @@ public class creator : MonoBehaviour {
                 if ( this.touchmode == 2 ) {
                     this.touch1beganx = Input.touches[0].position.x;
                     this.touch1begany = Input.touches[0].position.y;
+                    this.lastmovx = 0;
+                    this.lastmovy = 0;
                     this.touchmode = 1;
                 }
                     float movx = Input.touches[0].position.x-this.touch1beganx;
@@ -420,6 +422,7 @@ public class creator : MonoBehaviour {
                             }
                         }
                         this.bouncemode = false; 
+                        this.rolltimerrun = 0;
                         this.createRollTimer(2);
                     } else {
                         if ( this.bounceswitch == true ) this.bouncemode = true; 

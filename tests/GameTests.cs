@@ -103,6 +103,12 @@ public class GameTests {
         Run("wait 10");
         Assert.Equal("xx", Score());
         Assert.All(first, d => Assert.True(d != null));
+        // The tap that settles them starts the tries again from the first.
+        Run(Board, "wait 2");
+        Assert.All(first, d => Assert.True(d != null));
+        Turn(Quaternion.Euler(0, 0, 0));
+        Run("wait 2");
+        Assert.Equal("12", Score());
     }
 
     [Fact]
@@ -239,7 +245,18 @@ public class GameTests {
         Assert.Equal(-5.5f, c.cam.transform.position.z, 3);
         Run("pinch 100 200");
         Assert.Equal(6.5f, c.cam.transform.position.y, 3);
+        // A second finger comes and goes mid-drag: the drag goes on from where the first finger is.
+        Fingers(Finger(240, TouchPhase.Began));
+        Fingers(Finger(200, TouchPhase.Moved));
+        Fingers(Finger(200, TouchPhase.Moved), Finger(300, TouchPhase.Began));
+        Fingers(Finger(190, TouchPhase.Moved));
+        Fingers(Finger(180, TouchPhase.Moved));
+        Fingers();
+        Assert.Equal(1.5f, c.cam.transform.position.x, 3);
     }
+
+    void Fingers(params Touch[] touches) { Input.touches = touches; Run("wait 0.02"); }
+    static Touch Finger(float x, TouchPhase phase) { return new Touch { phase = phase, position = new Vector2(x, 160) }; }
 
     [Fact]
     public void TheCameraStopsAtItsBounds() {
