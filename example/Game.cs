@@ -142,7 +142,7 @@ public class Game {
         Frame();
     }
 
-    static Touch Finger(float x, float y, TouchPhase phase) { return new Touch { phase = phase, position = new Vector2(x, y) }; }
+    public static Touch Finger(float x, float y, TouchPhase phase) { return new Touch { phase = phase, position = new Vector2(x, y) }; }
 
     public GameObject[] Dice() {
         return ((GameObject[]) Object.FindObjectsOfType(typeof(GameObject))).Where(o => o.name == creator.Dienewpref.name + "(Clone)").ToArray();

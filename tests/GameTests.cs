@@ -246,17 +246,16 @@ public class GameTests {
         Run("pinch 100 200");
         Assert.Equal(6.5f, c.cam.transform.position.y, 3);
         // A second finger comes and goes mid-drag: the drag goes on from where the first finger is.
-        Fingers(Finger(240, TouchPhase.Began));
-        Fingers(Finger(200, TouchPhase.Moved));
-        Fingers(Finger(200, TouchPhase.Moved), Finger(300, TouchPhase.Began));
-        Fingers(Finger(190, TouchPhase.Moved));
-        Fingers(Finger(180, TouchPhase.Moved));
+        Fingers(Game.Finger(240, 160, TouchPhase.Began));
+        Fingers(Game.Finger(200, 160, TouchPhase.Moved));
+        Fingers(Game.Finger(200, 160, TouchPhase.Moved), Game.Finger(300, 160, TouchPhase.Began));
+        Fingers(Game.Finger(190, 160, TouchPhase.Moved));
+        Fingers(Game.Finger(180, 160, TouchPhase.Moved));
         Fingers();
         Assert.Equal(1.5f, c.cam.transform.position.x, 3);
     }
 
     void Fingers(params Touch[] touches) { Input.touches = touches; Run("wait 0.02"); }
-    static Touch Finger(float x, TouchPhase phase) { return new Touch { phase = phase, position = new Vector2(x, 160) }; }
 
     [Fact]
     public void TheCameraStopsAtItsBounds() {
